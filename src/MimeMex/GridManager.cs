@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using GamePhoDebug;
 using System;
 using UnityEngine.Profiling;
 

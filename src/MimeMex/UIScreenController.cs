@@ -122,7 +122,7 @@ public class UIScreenController : MonoBehaviour {
     //SCREEN FLOW
     //################################################
     public void OpenMainMenu() {
-        ChangeScreen(UIScreenType.Main);
+        ChangeScreen(UIScreenType.MainMenu);
     }
 
     public void OpenGame() {

@@ -1,0 +1,10 @@
+namespace MimeMex
+{
+	/// <summary>
+	/// One clip of SoundManager each.
+	/// </summary>
+	public enum AudioClipType
+	{
+		GameOver, Coin, EarnCoin, Score
+	}
+}

@@ -1,0 +1,10 @@
+namespace MimeMex
+{
+	/// <summary>
+	/// Who moves a unit.
+	/// </summary>
+	public enum UnitType
+	{
+		Player, AI
+	}
+}
