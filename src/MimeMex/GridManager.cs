@@ -321,10 +321,11 @@ namespace MimeMex
                         name = Values.instance.names[UnityEngine.Random.Range(0, Values.instance.names.Length)];
                     }
 
+                    // With debugEnabled the opponents are AIOV2, whose debug lines GamePhoDebug shows.
                     Transform a = emptyUnits.Dequeue();
-                    a.gameObject.AddComponent<AI>();
-                    a.GetComponent<AI>().Initialize(emptyIndex + 1, name, targetTransform, dir);
-                    units[emptyIndex] = a.GetComponent<AI>();
+                    Unit ai = Values.instance.debugEnabled ? (Unit)a.gameObject.AddComponent<AIOV2>() : a.gameObject.AddComponent<AI>();
+                    ai.Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    units[emptyIndex] = ai;
                 }
             }
             else
@@ -435,10 +436,11 @@ namespace MimeMex
                         name = Values.instance.names[UnityEngine.Random.Range(0, Values.instance.names.Length)];
                     }
 
+                    // With debugEnabled the opponents are AIOV2, whose debug lines GamePhoDebug shows.
                     Transform a = emptyUnits.Dequeue();
-                    a.gameObject.AddComponent<AI>();
-                    a.GetComponent<AI>().Initialize(emptyIndex + 1, name, targetTransform, dir);
-                    units[emptyIndex] = a.GetComponent<AI>();
+                    Unit ai = Values.instance.debugEnabled ? (Unit)a.gameObject.AddComponent<AIOV2>() : a.gameObject.AddComponent<AI>();
+                    ai.Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    units[emptyIndex] = ai;
                 }
             }
             else
@@ -619,8 +621,8 @@ namespace MimeMex
             // Kills
             for (int i = 0; i < DeathList.Count; i++)
             {
-                // DeathList holds ids from 1 to 99 (and 300 + id from one path in CheckCell); %
-                // 300 - 1 turns each into a slot index, so 305 and 5 both give slot 4.
+                // DeathList holds ids from 1 to 99; % 300 - 1 turns each into a slot index, so 5
+                // gives slot 4.
                 int a = DeathList[i] % 300 - 1;
 
                 Unit t = units[a];
@@ -858,11 +860,11 @@ namespace MimeMex
                 {
                     foreach (int a in list_300)
                     {
-                        // A head on a cell just claimed by another unit is queued to die; the
-                        // value queued is the raw 3xx code.
+                        // A head on a cell just claimed by another unit is queued to die, by its
+                        // id as on every other path.
                         if (a % 300 != id && id != -1)
                         {
-                            DeathList.Insert(0, a);
+                            DeathList.Insert(0, a % 300);
                         }
                     }
                 }

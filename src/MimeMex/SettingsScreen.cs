@@ -42,7 +42,6 @@ namespace MimeMex
 			ControllerType cont = CurrentController;
 			// Loads the saved controller into Values before any listener can change it.
 			Values.instance.ControllerType = cont;
-			// No toggle is turned on for Dimidiated here, so its toggle shows the inspector state.
 			if(cont == ControllerType.DPad)
 			{
 				dpadToggle.isOn = true;
@@ -50,6 +49,10 @@ namespace MimeMex
 			else if(cont == ControllerType.Swipe)
 			{
 				swipeToggle.isOn = true;
+			}
+			else if(cont == ControllerType.Dimidiated)
+			{
+				dimidiatedToggle.isOn = true;
 			}
 
 			// Only the toggle turning on saves; the paired off event is ignored.

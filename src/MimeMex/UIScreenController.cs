@@ -190,6 +190,7 @@ public class UIScreenController : MonoBehaviour {
     }
 
     public void ShowAchievements() {
+        SocialPlatformsManager.instance.ShowAchievements();
     }
 
     public void SoundToggle() {
