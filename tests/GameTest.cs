@@ -11,7 +11,8 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-    readonly TextWriter console = Console.Out;
+    readonly TextWriter console = Console.Out, consoleErrors = Console.Error;
+    readonly StringWriter errors = new StringWriter();
     readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
     protected readonly StringWriter log = new StringWriter();
     protected Session session;
@@ -21,13 +22,16 @@ public abstract class GameTest : IDisposable
         Application.persistentDataPath = folder;
         UnityEngine.Random.InitState(7);
         Console.SetOut(log);
+        Console.SetError(errors);
     }
 
     public void Dispose()
     {
         Console.SetOut(console);
+        Console.SetError(consoleErrors);
         Engine.Reset();
         if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        Assert.True(errors.ToString() == "", "a script threw: " + errors);
     }
 
     /// <summary>A new run of the program, on the same saved data.</summary>
