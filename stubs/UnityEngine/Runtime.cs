@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public static float deltaTime { get { return 1f / 60f; } }
 
-        public static float time { get { return (float)timeValue; } }
-
         public static float realtimeSinceStartup { get { return (float)timeValue; } }
 
         internal static void Advance() { timeValue += 1.0 / 60.0; }

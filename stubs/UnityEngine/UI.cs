@@ -95,7 +95,7 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public Vector2 velocity;
-        public float decelerationRate = 0.135f;
+        const float decelerationRate = 0.135f;
         public UnityEvent<Vector2> onValueChanged = new UnityEvent<Vector2>();
 
         float Range { get { return content.sizeDelta.x - ((RectTransform)transform).sizeDelta.x; } }
