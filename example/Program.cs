@@ -1,7 +1,6 @@
 // The start: opens the game's scene and reads a person's commands, one a line, on standard input.
 // Arguments: a number sets the random seed; "debug" ticks Values' debugEnabled box.
 using System;
-using UnityEngine;
 
 public static class Program
 {
