@@ -44,9 +44,10 @@ public class Session
         return true;
     }
 
-    static T[] All<T>() where T : class
+    /// <summary>The components of that type in the scene, in creation order.</summary>
+    public static T[] All<T>() where T : class
     {
-        return Engine.Objects.SelectMany(go => go.GetComponents<Component>()).OfType<T>().ToArray();
+        return Engine.Objects.SelectMany(go => go.GetComponents<T>()).ToArray();
     }
 
     public void Run(string line)
@@ -118,7 +119,7 @@ public class Session
     {
         string[] parts = arg.Split(' ');
         string[] names = parts[0].Split('.');
-        Component target = Engine.Objects.SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == names[0]);
+        Component target = All<Component>().FirstOrDefault(c => c.GetType().Name == names[0]);
         MethodInfo method = target == null ? null : target.GetType().GetMethod(names[1], BindingFlags.Public | BindingFlags.Instance);
         if (method == null)
         {

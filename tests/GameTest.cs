@@ -47,7 +47,7 @@ public abstract class GameTest : IDisposable
 
     protected static T[] All<T>() where T : class
     {
-        return Engine.Objects.SelectMany(go => go.GetComponents<T>()).ToArray();
+        return Session.All<T>();
     }
 
     protected static GridCell[][] Cells { get { return GridManager.instance.GridCells; } }
