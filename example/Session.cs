@@ -50,7 +50,25 @@ public class Session
         return Engine.Objects.SelectMany(go => go.GetComponents<T>()).ToArray();
     }
 
+    /// <summary>Runs one line; a line it can't run is named, and the session goes on.</summary>
     public void Run(string line)
+    {
+        try
+        {
+            Execute(line);
+        }
+        catch (TargetInvocationException e)
+        {
+            Console.Error.WriteLine(e.InnerException);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException
+            || e is OverflowException || e is InvalidCastException || e is AmbiguousMatchException || e is TargetParameterCountException)
+        {
+            Console.WriteLine("cannot run: " + line);
+        }
+    }
+
+    static void Execute(string line)
     {
         string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
@@ -70,7 +88,8 @@ public class Session
                 break;
             case "swipe":
                 Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-                Vector3 drag = arg == "up" ? Vector3.up : arg == "down" ? Vector3.down : arg == "left" ? Vector3.left : Vector3.right;
+                Vector3 drag = arg == "up" ? Vector3.up : arg == "down" ? Vector3.down : arg == "left" ? Vector3.left
+                    : arg == "right" ? Vector3.right : throw new FormatException();
                 Input.SetMouse(centre, true);
                 Frames(1);
                 Input.SetMouse(centre + drag * 300, false);
@@ -114,10 +133,13 @@ public class Session
         else ((Toggle)target).isOn = true;
     }
 
-    /// <summary>What a scene button wired to that public method does.</summary>
+    /// <summary>
+    /// What a scene button wired to that public method does; the words after it are its arguments,
+    /// the last taking the rest of the line.
+    /// </summary>
     static void Call(string arg)
     {
-        string[] parts = arg.Split(' ');
+        string[] parts = arg.Split(' ', 2);
         string[] names = parts[0].Split('.');
         Component target = All<Component>().FirstOrDefault(c => c.GetType().Name == names[0]);
         MethodInfo method = target == null ? null : target.GetType().GetMethod(names[1], BindingFlags.Public | BindingFlags.Instance);
@@ -126,12 +148,16 @@ public class Session
             Console.WriteLine("no such method: " + parts[0]);
             return;
         }
-        method.Invoke(target, parts.Length > 1 ? new object[] { int.Parse(parts[1]) } : null);
+        ParameterInfo[] parameters = method.GetParameters();
+        string[] words = parts.Length > 1 ? parts[1].Split(' ', Math.Max(1, parameters.Length), StringSplitOptions.RemoveEmptyEntries) : new string[0];
+        if (words.Length != parameters.Length) throw new TargetParameterCountException();
+        method.Invoke(target, parameters.Select((p, i) => Convert.ChangeType(words[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
     }
 
     /// <summary>
-    /// The screen shown, its texts, the units' names, the toggles on, the FPS label and the field
-    /// in the camera's view: # border, . empty, A.. land of unit 1.., a.. its trail, 1..9/0 its head.
+    /// The screen shown, its texts, the toggles on, the lists' positions, the units' names, the FPS
+    /// label and the field in the camera's view: # border, . empty, A.. land of unit 1.., a.. its
+    /// trail, 1..9/0 its head.
     /// </summary>
     public static string Show()
     {
@@ -144,6 +170,8 @@ public class Session
             if (Shown(f)) sb.AppendLine("input " + f.gameObject.name + ": " + f.text);
         foreach (Toggle t in All<Toggle>())
             if (Shown(t) && t.isOn) sb.AppendLine("toggle on: " + t.gameObject.name);
+        foreach (ScrollRect r in All<ScrollRect>())
+            if (Shown(r)) sb.AppendLine("list " + r.gameObject.name + ": " + r.horizontalNormalizedPosition.ToString("0.000", CultureInfo.InvariantCulture));
         sb.AppendLine("fps: " + GUI.lastLabel);
 
         Bounds view = Camera.main.GetComponent<FollowingCamera>().OrthographicBounds();
