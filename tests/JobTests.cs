@@ -47,7 +47,6 @@ public class JobTests : GameTest
     {
         Start();
         PlayAs("Ann");
-        int id = Values.instance.playerId;
         GridPosition start = CellOf(ThePlayer);
         Run("key W 0.5");
         GridPosition up = CellOf(ThePlayer);
@@ -65,7 +64,6 @@ public class JobTests : GameTest
         Start();
         Run("call UIScreenController.OpenSettings", "click DPad", "call UIScreenController.OpenMainMenu");
         PlayAs("Ann");
-        int id = Values.instance.playerId;
         GameScreen game = All<GameScreen>()[0];
         Assert.True(game.dpadController.activeSelf);
         Assert.False(game.dimidiatedController.activeSelf);
@@ -95,7 +93,6 @@ public class JobTests : GameTest
     {
         Start();
         PlayAs("Ann");
-        int id = Values.instance.playerId;
         GridPosition start = CellOf(ThePlayer);
         Run("swipe up", "wait 0.5");
         GridPosition up = CellOf(ThePlayer);
