@@ -27,9 +27,9 @@ public class GridMeshManager : MonoBehaviour {
     void Awake () 
     {
         if (instance != null) {
-            // A second instance destroys the existing one but does not take its place, so instance
-            // keeps pointing at the old object.
+            // A second instance destroys the existing one and takes its place.
             Destroy (instance);
+            instance = this;
         } else {
             instance = this;
         }

@@ -99,6 +99,15 @@ public class JobTests : GameTest
         Assert.True(up.X > start.X);
         Run("swipe right", "wait 0.5");
         Assert.True(CellOf(ThePlayer).Y > up.Y);
+
+        // Chosen during a game that began with the d-pad.
+        Start();
+        Run("call UIScreenController.OpenSettings", "click DPad", "call UIScreenController.OpenMainMenu");
+        PlayAs("Ann");
+        Run("call UIScreenController.OpenSettings", "click Swipe", "call UIScreenController.MakeResume");
+        start = CellOf(ThePlayer);
+        Run("swipe right", "wait 0.5");
+        Assert.True(CellOf(ThePlayer).Y > start.Y);
     }
 
     [Fact]

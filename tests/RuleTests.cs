@@ -1,8 +1,11 @@
 // The rules the jobs rest on: GridManager's cell settling and clearing, the area fill, the flood
-// fill, the rank list and the opponents' bounds, through the scene as example/ builds it.
+// fill, the rank list, the cells' colours and the opponents' sight and bounds, through the scene
+// as example/ builds it.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using MimeMex;
+using UnityEngine;
 using Xunit;
 
 public class RuleTests : GameTest
@@ -91,6 +94,11 @@ public class RuleTests : GameTest
         for (int y = 0; y < 5; y++)
             for (int x = 0; x < 5; x++)
                 Assert.Equal(!(x == 2 && y == 2), ring[y][x]);
+
+        // Blocked under the first span and open just past its end: only diagonal, not filled.
+        bool[][] notch = { new[] { false, false, true, false }, new[] { true, true, false, false } };
+        FloodFill.Fill(notch, 0, 0);
+        Assert.False(notch[1][2] || notch[1][3] || notch[0][3]);
     }
 
     [Fact]
@@ -109,6 +117,36 @@ public class RuleTests : GameTest
         score.UpdateScoreList(list);
         Assert.Equal("0", score.playerRank.text);
         Assert.Equal("0", score.capturedBlocksText.text);
+    }
+
+    [Fact]
+    public void A_trail_drawn_while_its_cell_fades_keeps_the_trail_colour()
+    {
+        StartOnEmptyField();
+        Run("wait 0.02");
+        Cell(50, 50).CellStatus = 201;
+        Run("wait 1");
+        Assert.Equal((Color32)Values.instance.colors_var[1], (Color32)GridMeshManager.instance.GetGridColor(50, 50));
+    }
+
+    [Fact]
+    public void Opponents_see_a_player_trail_on_every_cell_within_their_range()
+    {
+        StartOnEmptyField();
+        AI ai = All<AI>()[0];
+        typeof(Unit).GetField("gridPosition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ai, new GridPosition(50, 50));
+        MethodInfo checkAround = typeof(AI).GetMethod("CheckAround", BindingFlags.NonPublic | BindingFlags.Instance);
+        Values.instance.playerId = 9;
+        for (int x = 47; x <= 53; x++)
+            for (int y = 47; y <= 53; y++)
+            {
+                if (x == 50 && y == 50) continue;
+                Cell(x, y).CellStatus = 209;
+                object[] found = { null };
+                Assert.True((bool)checkAround.Invoke(ai, found), x + ", " + y);
+                Assert.Equal(new GridPosition(x, y), found[0]);
+                Cell(x, y).CellStatus = 500;
+            }
     }
 
     [Fact]

@@ -467,9 +467,8 @@ namespace MimeMex
                 // Up
                 for (int j = 0; j < 2 * i + 1; j++)
                 {
-                    // The step grows with j, so the walk moves by 0, 1, 2, ... cells and does not
-                    // trace every cell of the ring.
-                    movingPos = movingPos + new GridPosition(0, j);
+                    // The first cell is the ring's corner itself; each later one is one cell on.
+                    movingPos = movingPos + new GridPosition(0, j == 0 ? 0 : 1);
                     if (CheckEnemy(gridCells, movingPos, out pos))
                     {
                         return true;
@@ -479,7 +478,7 @@ namespace MimeMex
                 // Right
                 for (int j = 0; j < 2*i; j++)
                 {
-                    movingPos = movingPos + new GridPosition(j+1, 0);
+                    movingPos = movingPos + new GridPosition(1, 0);
                     if (CheckEnemy(gridCells, movingPos, out pos))
                     {
                         return true;
@@ -487,9 +486,9 @@ namespace MimeMex
                 }
 
                 // Down
-                for (int j = 0; j < 2 * i + 1; j++)
+                for (int j = 0; j < 2 * i; j++)
                 {
-                    movingPos = movingPos + new GridPosition(0, -(j+1));
+                    movingPos = movingPos + new GridPosition(0, -1);
                     if (CheckEnemy(gridCells, movingPos, out pos))
                     {
                         return true;
@@ -499,7 +498,7 @@ namespace MimeMex
                 // Left
                 for (int j = 0; j < 2 * i - 1; j++)
                 {
-                    movingPos = movingPos + new GridPosition(-(j+1), 0);
+                    movingPos = movingPos + new GridPosition(-1, 0);
                     if (CheckEnemy(gridCells, movingPos, out pos))
                     {
                         return true;

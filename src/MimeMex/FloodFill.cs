@@ -35,8 +35,8 @@ public class FloodFill : MonoBehaviour {
             int rowLength = 0, sx = x;
             if (lastRowLength != 0 && array[y][x]) {
                 do {
-                    x++;
-                } while (--lastRowLength != 0 && array[y][x]);
+                    if (--lastRowLength == 0) return;
+                } while (array[y][++x]);
                 sx = x;
             } else {
                 for (; x != 0 && !array[y][x - 1]; rowLength++, lastRowLength++) {

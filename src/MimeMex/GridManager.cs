@@ -150,8 +150,9 @@ namespace MimeMex
             else
             {
                 // Only one instance stays registered; the static reference is the one every other
-                // script reads.
+                // script reads, so the new one takes the destroyed one's place.
                 Destroy(instance);
+                instance = this;
             }
         }
 
@@ -261,7 +262,7 @@ namespace MimeMex
 
 
             // Base baslangici icin gereken en az uzaklikka base kondu mu
-            if (!flag && trys < 10)
+            if (!flag)
             {
                 for (int x = 0; x < baseSizeX; x++)
                 {
@@ -383,7 +384,7 @@ namespace MimeMex
 
 
             // Base baslangici icin gereken en az uzaklikka base kondu mu
-            if (!flag && trys < 10)
+            if (!flag)
             {
                 for (int x = 0; x < baseSizeX; x++)
                 {
@@ -736,7 +737,7 @@ namespace MimeMex
                     }
                     else
                     {
-                        GridMeshManager.instance.ChangeGridColor(i, j, new Color(100, 100, 100, 255), 3, Time.realtimeSinceStartup);
+                        GridMeshManager.instance.ChangeGridColor(i, j, new Color32(100, 100, 100, 255), 3, Time.realtimeSinceStartup);
                     }
                 }
 
@@ -902,7 +903,7 @@ namespace MimeMex
                          
                             min_x = i;
                         }
-                        else if (max_x < i)
+                        if (max_x < i)
                         {
                             max_x = i;
                         }
@@ -911,7 +912,7 @@ namespace MimeMex
                         {
                             min_y = j;
                         }
-                        else if (max_y < j)
+                        if (max_y < j)
                         {
                             max_y = j;
                         }
@@ -1004,7 +1005,7 @@ namespace MimeMex
                             // A cell is coloured only once after each change, driven by its
                             // isColored flag; 1xx uses the colors table and 2xx the colors_var
                             // table, both indexed by id.
-                            GridMeshManager.instance.ChangeGridColor(x, y, new Color(100, 100, 100, 255), 0, gridCells[x][y].timestamp);
+                            GridMeshManager.instance.ChangeGridColor(x, y, new Color32(100, 100, 100, 255), 0, gridCells[x][y].timestamp);
                         }
                         else if (status >= 100 && status < 200)
                         {
@@ -1065,7 +1066,7 @@ namespace MimeMex
                     {
                         if (status == 500)
                         {
-                            GridMeshManager.instance.ChangeGridColor(x, y, new Color(100, 100, 100, 255), 0, gridCells[x][y].timestamp);
+                            GridMeshManager.instance.ChangeGridColor(x, y, new Color32(100, 100, 100, 255), 0, gridCells[x][y].timestamp);
                         }
                         else if (status >= 100 && status < 200)
                         {

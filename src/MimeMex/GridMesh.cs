@@ -23,6 +23,7 @@ namespace MimeMex{
 		private Vector2[] uvs;
 		private Color32[] colors;
 		private bool[] colors_dirty;
+		private int[] colors_version;
 		private bool isDirty;
 
 		public float Width { 
@@ -80,6 +81,7 @@ namespace MimeMex{
 			colors = new Color32[arrayVLength];
 		
 			colors_dirty = new bool[arrayVLength];
+			colors_version = new int[arrayVLength];
 
 			for (int i = 0; i< colors_dirty.Length; i++) {
 				colors_dirty[i] = false;
@@ -199,6 +201,9 @@ namespace MimeMex{
 				StartCoroutine(coloring(columnV+2, color, immediateTime));
 				StartCoroutine(coloring(columnV+3, color, immediateTime));
 			}else{
+				// An immediate change outdates the fades already started on this cell.
+				for (int v = columnV; v < columnV + 4; v++)
+					colors_version[v]++;
 				colors[columnV] = color;
 				colors[columnV+1] = color;
 				colors[columnV + 2] = color;
@@ -210,7 +215,9 @@ namespace MimeMex{
 		IEnumerator coloring(int i, Color32 color, float time)
 		{
 			// colors_dirty serialises fades per vertex: a later change waits until the current
-			// fade on that vertex has finished.
+			// fade on that vertex has finished. A fade outdated by an immediate change writes
+			// nothing.
+			int version = colors_version[i];
 			while (colors_dirty[i])
 			{
 				yield return new WaitForEndOfFrame();
@@ -220,7 +227,7 @@ namespace MimeMex{
 			// until it passes zero, so early frames may clamp to the starting colour.
 			float elapsedTime = Random.Range(-0.5f,0.0f);
 			Color32 startingcolor = colors[i];
-			while ( elapsedTime < time )
+			while ( elapsedTime < time && colors_version[i] == version )
 			{
 				colors[i] = Color32.Lerp(startingcolor, color, ( elapsedTime / time ));
 				elapsedTime += Time.deltaTime;
@@ -228,7 +235,8 @@ namespace MimeMex{
 			}
 
 			yield return new WaitForFixedUpdate ();
-			colors[i] = color;
+			if (colors_version[i] == version)
+				colors[i] = color;
 			colors_dirty[i] = false;
 			yield return 0;
 		}

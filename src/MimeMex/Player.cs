@@ -14,20 +14,16 @@ namespace MimeMex
 		{
 			UIEventManager.OnDirectionButtonClick += DirectionHandler;
 
-			// Swipe subscription depends on the controller type at enable time; a later settings
-			// change does not resubscribe until the player is re-enabled.
-			if(Values.instance.ControllerType == ControllerType.Swipe)
-				SwipeManager.OnSwipeDetected += SwipeManager_OnSwipeDetected;
+			// Swipes arrive only while GameScreen enables SwipeManager for the Swipe controller,
+			// so a settings change during a game needs no new subscription.
+			SwipeManager.OnSwipeDetected += SwipeManager_OnSwipeDetected;
 		}
 
 		void OnDisable()
 		{
 			UIEventManager.OnDirectionButtonClick -= DirectionHandler;
 
-			// Unsubscribe checks the same type, so changing the type while enabled can leave a
-			// swipe handler attached.
-			if(Values.instance.ControllerType == ControllerType.Swipe)
-				SwipeManager.OnSwipeDetected -= SwipeManager_OnSwipeDetected;
+			SwipeManager.OnSwipeDetected -= SwipeManager_OnSwipeDetected;
 		}
 
 

@@ -78,7 +78,7 @@ namespace MimeMex
 			
 		private void SetCameraSize(int score)
 		{
-			float newSize = Values.instance.MinimumCameraSize;
+			float newSize = Values.instance.MaximumCameraSize;
 			float[] values = Values.instance.CameraResizeValues;
 			// Size range split into equal steps per threshold: min 5, max 10, 5 thresholds gives
 			// 1.
@@ -86,7 +86,7 @@ namespace MimeMex
 			for(int i = 0; i < values.Length ; i++)
 			{
 				// First threshold at or above the score picks the step; scores above all
-				// thresholds keep the minimum size.
+				// thresholds take the maximum size.
 				if(score <= values[i])
 				{
 					newSize = Values.instance.MinimumCameraSize + (diff*i);

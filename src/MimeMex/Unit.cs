@@ -55,15 +55,14 @@ namespace MimeMex
 			this.id = id;
 			this.unitName = name;
 
-			// Runs before divider is set to 5, so the first step length uses divider's prior
-			// value; a zero divider gives an infinite step.
+			// Set before StartPosition, which divides the first step by it.
+			divider = 5;
+
 			StartPosition(startDirection);
 
 			// Requires the name TextMesh to be the first child.
 			nameText = transform.GetChild(0).GetComponent<TextMesh>();
 			nameText.text = unitName;
-
-			divider = 5;
 
 			// The id indexes Values.colors, so it must be below colors.Length.
 			GetComponent<SpriteRenderer>().color = Values.instance.colors[id];

@@ -63,15 +63,13 @@ namespace MimeMex
 			if (instance == null)
 			{
 				instance = this;
+				GamePhoDebug.enabled = debugEnabled;
 			}
 			else
 			{
-				// A duplicate is destroyed, but the next line still runs and overwrites the debug
-				// flag with this copy's setting.
+				// A duplicate is destroyed and leaves the debug flag as the instance set it.
 				Destroy(gameObject);
 			}
-
-			GamePhoDebug.enabled = debugEnabled;
 		}
 
 		/// <summary>
