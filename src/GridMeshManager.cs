@@ -39,7 +39,7 @@ public class GridMeshManager : MonoBehaviour {
     {
         // Each quadrant is half the area per side; integer division drops a cell on odd sizes,
         // e.g. AreaSize 41 gives 20-cell quadrants covering only 40 cells.
-        singleMeshSize = (int)MimeMex.Values.instance.AreaSize / 2;
+        singleMeshSize = MimeMex.Values.instance.AreaSize / 2;
         // World length of one quadrant edge, e.g. 20 cells at GridSize 0.5 gives 10 units.
         meshEdgeLenght = singleMeshSize * MimeMex.Values.instance.GridSize;
 
@@ -125,7 +125,7 @@ public class GridMeshManager : MonoBehaviour {
 
     public UnityEngine.Vector3 GetGridPosition(int rowIndex, int columnIndex)
     {
-        float gridSize = (float)MimeMex.Values.instance.GridSize;
+        float gridSize = MimeMex.Values.instance.GridSize;
         // Centre of the cell, not its corner: row 2, column 3 at GridSize 1 gives (3.5, 2.5, 0).
         return rowIndex*Vector3.up*gridSize + columnIndex*Vector3.right*gridSize + new Vector3(1,1,0)*gridSize/2f;
     }

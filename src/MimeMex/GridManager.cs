@@ -1013,7 +1013,7 @@ namespace MimeMex
                         }
                         else if (status >= 200 && status < 300)
                         {
-                            GridMeshManager.instance.ChangeGridColor(x, y, Values.instance.colors_var[status % (200)], 2, gridCells[x][y].timestamp);
+                            GridMeshManager.instance.ChangeGridColor(x, y, Values.instance.colors_var[status % 200], 2, gridCells[x][y].timestamp);
                         }
 
                         gridCells[x][y].isColored = true;
@@ -1074,7 +1074,7 @@ namespace MimeMex
                         }
                         else if (status >= 200 && status < 300)
                         {
-                            GridMeshManager.instance.ChangeGridColor(x, y, Values.instance.colors_var[status % (200)], 2, gridCells[x][y].timestamp);
+                            GridMeshManager.instance.ChangeGridColor(x, y, Values.instance.colors_var[status % 200], 2, gridCells[x][y].timestamp);
                         }
 
                         gridCells[x][y].isColored = true;

@@ -184,8 +184,8 @@ namespace MimeMex{
 			float time = Random.Range(0.2f,0.4f);
 			float immediateTime = Random.Range(0.1f,0.2f);
 			if(elapsedTime > 0.4f){
-				time = (-1f);
-				immediateTime = (-1f);
+				time = -1f;
+				immediateTime = -1f;
 			}
 
 			// Each vertex runs its own coroutine, and each draws its own random start offset, so
