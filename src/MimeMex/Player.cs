@@ -38,20 +38,20 @@ namespace MimeMex
 				// Diagonal button queues Up then Right; each call overwrites the queued turn, so
 				// Right wins unless it would reverse a Left heading, leaving Up.
 				if(previousDirection != UnitDirection.Up)
-					ChooseDirection(0);
+					ChooseDirection(UnitDirection.Up);
 
 				if(previousDirection != UnitDirection.Right)
-					ChooseDirection(1);
+					ChooseDirection(UnitDirection.Right);
 			}
 			else if(direction == 5)//reverse diagonal
 			{
 				// Reverse diagonal queues Down then Left the same way; Left wins unless the unit
 				// is heading Right.
 				if(previousDirection != UnitDirection.Down)
-					ChooseDirection(2);
+					ChooseDirection(UnitDirection.Down);
 				
 				if(previousDirection != UnitDirection.Left)
-					ChooseDirection(3);
+					ChooseDirection(UnitDirection.Left);
 			}
 		}
 
