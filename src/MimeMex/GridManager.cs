@@ -219,7 +219,7 @@ namespace MimeMex
 
             // Kac kere calitigi
             int trys = 0;
-            bool flag = false;
+            bool blocked = false;
 
             // isEmpty kontrolu icin yukaride olmasina gerek yok ama elegancg olsun diye bunu bura aldim
             int temp_s_x = baseSizeX + 2;
@@ -228,7 +228,7 @@ namespace MimeMex
             // Base baslangici ayarlaniyor, arada 1 bosluk olsun diye 1 den basliyorum
             do
             {
-                flag = false;
+                blocked = false;
                 trys++;
                 // Random.Range with ints excludes the upper bound, so the window stays inside the
                 // border ring. With areaSize 100 and base 5 the window is 7 wide and startX falls
@@ -244,15 +244,15 @@ namespace MimeMex
                         // border cell rejects the position.
                         if (gridCells[startX + x][startY + y].CellStatus != 500)
                         {
-                            flag = true;
+                            blocked = true;
                             break;
                         }
                     }
 
-                    if (flag) break;
+                    if (blocked) break;
                 }
 
-            } while (flag && trys < 10);
+            } while (blocked && trys < 10);
 
 
             // Moves from the window corner past the one-cell margin to the first cell of the base
@@ -262,7 +262,7 @@ namespace MimeMex
 
 
             // Base baslangici icin gereken en az uzaklikka base kondu mu
-            if (!flag)
+            if (!blocked)
             {
                 for (int x = 0; x < baseSizeX; x++)
                 {
@@ -278,25 +278,25 @@ namespace MimeMex
 
                 // Rastgele baslangic gonderme yonu ataniyor
                 UnitDirection dir = (UnitDirection)UnityEngine.Random.Range(0, 4);
-                GridPosition targetTransform;
+                GridPosition startPosition;
 
                 // The start cell is the middle of the base edge facing the chosen direction, so
                 // the unit leaves its base straight away.
                 if (dir == UnitDirection.Up)
                 {
-                    targetTransform = new GridPosition(startX + baseSizeX - 1, startY + (baseSizeY - 1) / 2);
+                    startPosition = new GridPosition(startX + baseSizeX - 1, startY + (baseSizeY - 1) / 2);
                 }
                 else if (dir == UnitDirection.Right)
                 {
-                    targetTransform = new GridPosition(startX + (baseSizeX - 1) / 2, startY + baseSizeY - 1);
+                    startPosition = new GridPosition(startX + (baseSizeX - 1) / 2, startY + baseSizeY - 1);
                 }
                 else if (dir == UnitDirection.Down)
                 {
-                    targetTransform = new GridPosition(startX, startY + (baseSizeY - 1) / 2);
+                    startPosition = new GridPosition(startX, startY + (baseSizeY - 1) / 2);
                 }
                 else
                 {
-                    targetTransform = new GridPosition(startX + (baseSizeX - 1) / 2, startY);
+                    startPosition = new GridPosition(startX + (baseSizeX - 1) / 2, startY);
                 }
 
                 // Taken again after the base is written; this gives the same slot as index - 1,
@@ -309,7 +309,7 @@ namespace MimeMex
 
                     Transform a = emptyUnits.Dequeue();
                     a.gameObject.AddComponent<Player>();
-                    a.GetComponent<Player>().Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    a.GetComponent<Player>().Initialize(emptyIndex + 1, name, startPosition, dir);
                     units[emptyIndex] = a.GetComponent<Player>();
                     UIScreenController.instance.OpenGame();
                 }
@@ -325,7 +325,7 @@ namespace MimeMex
                     // With debugEnabled the opponents are AIOV2, whose debug lines GamePhoDebug shows.
                     Transform a = emptyUnits.Dequeue();
                     Unit ai = Values.instance.debugEnabled ? (Unit)a.gameObject.AddComponent<AIOV2>() : a.gameObject.AddComponent<AI>();
-                    ai.Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    ai.Initialize(emptyIndex + 1, name, startPosition, dir);
                     units[emptyIndex] = ai;
                 }
             }
@@ -348,7 +348,7 @@ namespace MimeMex
 
             // Kac kere calitigi
             int trys = 0;
-            bool flag = false;
+            bool blocked = false;
 
             // isEmpty kontrolu icin yukaride olmasina gerek yok ama elegancg olsun diye bunu bura aldim
             int temp_s_x = baseSizeX + distanceToStart * 2;
@@ -357,7 +357,7 @@ namespace MimeMex
             // Base baslangici ayarlaniyor, arada 1 bosluk olsun diye 1 den basliyorum
             do
             {
-                flag = false;
+                blocked = false;
                 trys++;
                 startX = UnityEngine.Random.Range(1, areaSize - 1 - temp_s_x);
                 startY = UnityEngine.Random.Range(1, areaSize - 1 - temp_s_y);
@@ -368,15 +368,15 @@ namespace MimeMex
                     {
                         if (gridCells[startX + x][startY + y].CellStatus != 500)
                         {
-                            flag = true;
+                            blocked = true;
                             break;
                         }
                     }
 
-                    if (flag) break;
+                    if (blocked) break;
                 }
 
-            } while (flag && trys < 10);
+            } while (blocked && trys < 10);
 
 
             startX += distanceToStart;
@@ -384,7 +384,7 @@ namespace MimeMex
 
 
             // Base baslangici icin gereken en az uzaklikka base kondu mu
-            if (!flag)
+            if (!blocked)
             {
                 for (int x = 0; x < baseSizeX; x++)
                 {
@@ -399,23 +399,23 @@ namespace MimeMex
 
                 // Rastgele baslangic gonderme yonu ataniyor
                 UnitDirection dir = (UnitDirection)UnityEngine.Random.Range(0, 4);
-                GridPosition targetTransform;
+                GridPosition startPosition;
 
                 if (dir == UnitDirection.Up)
                 {
-                    targetTransform = new GridPosition(startX + baseSizeX - 1, startY + (baseSizeY - 1) / 2);
+                    startPosition = new GridPosition(startX + baseSizeX - 1, startY + (baseSizeY - 1) / 2);
                 }
                 else if (dir == UnitDirection.Right)
                 {
-                    targetTransform = new GridPosition(startX + (baseSizeX - 1) / 2, startY + baseSizeY - 1);
+                    startPosition = new GridPosition(startX + (baseSizeX - 1) / 2, startY + baseSizeY - 1);
                 }
                 else if (dir == UnitDirection.Down)
                 {
-                    targetTransform = new GridPosition(startX, startY + (baseSizeY - 1) / 2);
+                    startPosition = new GridPosition(startX, startY + (baseSizeY - 1) / 2);
                 }
                 else
                 {
-                    targetTransform = new GridPosition(startX + (baseSizeX - 1) / 2, startY);
+                    startPosition = new GridPosition(startX + (baseSizeX - 1) / 2, startY);
                 }
 
                 int emptyIndex = GetEmptyPlayerIndex();
@@ -426,7 +426,7 @@ namespace MimeMex
 
                     Transform a = emptyUnits.Dequeue();
                     a.gameObject.AddComponent<Player>();
-                    a.GetComponent<Player>().Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    a.GetComponent<Player>().Initialize(emptyIndex + 1, name, startPosition, dir);
                     units[emptyIndex] = a.GetComponent<Player>();
                     UIScreenController.instance.OpenGame();
                 }
@@ -440,7 +440,7 @@ namespace MimeMex
                     // With debugEnabled the opponents are AIOV2, whose debug lines GamePhoDebug shows.
                     Transform a = emptyUnits.Dequeue();
                     Unit ai = Values.instance.debugEnabled ? (Unit)a.gameObject.AddComponent<AIOV2>() : a.gameObject.AddComponent<AI>();
-                    ai.Initialize(emptyIndex + 1, name, targetTransform, dir);
+                    ai.Initialize(emptyIndex + 1, name, startPosition, dir);
                     units[emptyIndex] = ai;
                 }
             }
@@ -608,11 +608,11 @@ namespace MimeMex
                             current.OwnerId = -1;
                         }
 
-                        for (int j_1 = current.statusActions.Count - 1; j_1 >= 0; j_1--)
+                        for (int k = current.statusActions.Count - 1; k >= 0; k--)
                         {
-                            if (current.statusActions[j_1] % 100 == id)
+                            if (current.statusActions[k] % 100 == id)
                             {
-                                current.statusActions.RemoveAt(j_1);
+                                current.statusActions.RemoveAt(k);
                             }
                         }
                     }
@@ -842,7 +842,7 @@ namespace MimeMex
             else if (list_100.Count > 0)
             {
                 int id = -1;
-                int num = -1;
+                int maxSquares = -1;
 
                 foreach (int a in list_100)
                 {
@@ -850,9 +850,9 @@ namespace MimeMex
 
                     // When several units claim one cell, the one with the most squares in its last
                     // fill wins; a tie keeps the first in the list.
-                    if (SquaresClosedByPlayer[id_v] > num)
+                    if (SquaresClosedByPlayer[id_v] > maxSquares)
                     {
-                        num = SquaresClosedByPlayer[id_v];
+                        maxSquares = SquaresClosedByPlayer[id_v];
                         id = id_v;
                     }
                 }
