@@ -194,20 +194,20 @@ namespace MimeMex
             GridPosition tempGridPosition;
             // Right
             tempGridPosition = gridPosition + new GridPosition(1, 0);
-            distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+            distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
             // Up
             tempGridPosition = gridPosition + new GridPosition(0, 1);
-            distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+            distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
             // Left
             tempGridPosition = gridPosition + new GridPosition(-1, 0);
-            distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+            distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
             // Down
             tempGridPosition = gridPosition + new GridPosition(0, -1);
-            distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+            distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
 
 
-            System.Collections.Generic.List<int> biggestValueIndeces = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> minValueIndices = new System.Collections.Generic.List<int>();
             int minValuePlace = int.MaxValue;
             int minValueIndex = 0;
 
@@ -222,12 +222,12 @@ namespace MimeMex
             {
                 if(distances[i] == minValuePlace)
                 {
-                    biggestValueIndeces.Add(i);
+                    minValueIndices.Add(i);
                 }
             }
-            if(biggestValueIndeces.Count > 0)
+            if(minValueIndices.Count > 0)
             {
-                minValueIndex = biggestValueIndeces[0];
+                minValueIndex = minValueIndices[0];
             } else
             {
                 minValueIndex = 1;
@@ -256,16 +256,16 @@ namespace MimeMex
             {
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(1);
                 sortedDistances.Add(2);
@@ -279,16 +279,16 @@ namespace MimeMex
             {
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(1);
                 sortedDistances.Add(0);
@@ -301,16 +301,16 @@ namespace MimeMex
             {
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(3);
                 sortedDistances.Add(0);
@@ -323,16 +323,16 @@ namespace MimeMex
             {
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(3);
                 sortedDistances.Add(2);
@@ -346,16 +346,16 @@ namespace MimeMex
             {
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(2);
                 sortedDistances.Add(1);
@@ -368,16 +368,16 @@ namespace MimeMex
             {
                 // Going RIGHT
                 tempGridPosition = gridPosition + new GridPosition(1, 0);
-                distances[0] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[0] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going UP
                 tempGridPosition = gridPosition + new GridPosition(0, 1);
-                distances[1] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[1] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going DOWN
                 tempGridPosition = gridPosition + new GridPosition(0, -1);
-                distances[3] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[3] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
                 // Going LEFT
                 tempGridPosition = gridPosition + new GridPosition(-1, 0);
-                distances[2] = IsCellInsideBorder(tempGridPosition) && AmIOnCell(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
+                distances[2] = IsCellInsideBorder(tempGridPosition) && IsNotOwnTrail(tempGridPosition) ? GridPosition.Distance(tempGridPosition, targetPosition) : int.MaxValue;
 
                 sortedDistances.Add(0);
                 sortedDistances.Add(1);
@@ -413,7 +413,7 @@ namespace MimeMex
             return x >= 1 && y >= 1 && x < Values.instance.AreaSize - 1 && y < Values.instance.AreaSize - 1 ? true : false;
         }
 
-        bool AmIOnCell(GridPosition pos)
+        bool IsNotOwnTrail(GridPosition pos)
         {
             // Status % 200 == id blocks stepping onto this unit's own trail (200 + id); it also
             // blocks a status of 400 + id.

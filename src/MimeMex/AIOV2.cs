@@ -1043,13 +1043,13 @@ namespace MimeMex
             }
         }
 
-        PositionInfo WhoseCellIsThis(GridCell _x)
+        PositionInfo WhoseCellIsThis(GridCell _cell)
         {
             // Cell status encodes kind and owner: hundreds digit is the kind (1 base, 2 trail, 3
             // head) and the last two digits are the player id, so 213 is player 13's trail. 500
             // and -1 both map to owner 0, meaning empty.
             int _playerId;
-            int _cellStatus = _x.CellStatus;
+            int _cellStatus = _cell.CellStatus;
 
             if (_cellStatus == 500 || _cellStatus == -1)
             {
@@ -1106,7 +1106,7 @@ namespace MimeMex
                 }
             }
 
-            return new PositionInfo(_playerId, _x.position, _cellType);
+            return new PositionInfo(_playerId, _cell.position, _cellType);
         }
 
         private void GetNextDirection(GridPosition targetPosition)
@@ -1133,22 +1133,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("D");
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
             int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                 GridPosition.Distance(tempPos, targetPosition) :
             int.MaxValue;
 
@@ -1161,22 +1161,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("B");
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                 GridPosition.Distance(tempPos, targetPosition) :
             int.MaxValue;
 
@@ -1189,22 +1189,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("A");
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                 GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
@@ -1217,22 +1217,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("C");
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
@@ -1245,22 +1245,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("Line between C and D");
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                 GridPosition.Distance(tempPos, targetPosition) :
             int.MaxValue;
 
@@ -1273,22 +1273,22 @@ namespace MimeMex
             {
                 GamePhoDebug.Log("Line between A and B");
                 tempPos = gridPosition + new GridPosition(1, 0);
-                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Up] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, 1);
-                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Right] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(0, -1);
-                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Left] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                     GridPosition.Distance(tempPos, targetPosition) :
                     int.MaxValue;
 
                 tempPos = gridPosition + new GridPosition(-1, 0);
-                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && AmIOnCell(tempPos) ?
+                distanceCost[(int)UnitDirection.Down] = IsCellInsideBorder(tempPos) && IsNotOwnTrail(tempPos) ?
                 GridPosition.Distance(tempPos, targetPosition) :
             int.MaxValue;
 
@@ -1314,14 +1314,14 @@ namespace MimeMex
 
             GamePhoDebug.Log("dir : " + ((UnitDirection)dir) + " -- target pos : " + targetPosition + " -- grid pos : " + gridPosition);
 
-            UnitDirection guraDir = (UnitDirection)dir;
+            UnitDirection direction = (UnitDirection)dir;
 
             // A reversal onto the previous direction is refused; in that case no branch runs and
             // nextDirection, nextGridPosition and the step vector keep last step's values, so the
             // unit carries on straight.
-            if (guraDir == UnitDirection.Left && previousDirection != UnitDirection.Right)
+            if (direction == UnitDirection.Left && previousDirection != UnitDirection.Right)
             {
-                nextDirection = guraDir;
+                nextDirection = direction;
 
                 nextTransformPositionDistance = Vector3.left;
                 // The world-space step is divided by divider so one step covers one grid cell;
@@ -1329,25 +1329,25 @@ namespace MimeMex
                 nextTransformPositionDistance /= divider;
                 nextGridPosition = gridPosition + new GridPosition(0, -1);
             }
-            else if ((guraDir == UnitDirection.Right) && (previousDirection != UnitDirection.Left))
+            else if ((direction == UnitDirection.Right) && (previousDirection != UnitDirection.Left))
             {
-                nextDirection = guraDir;
+                nextDirection = direction;
 
                 nextTransformPositionDistance = Vector3.right;
                 nextTransformPositionDistance /= divider;
                 nextGridPosition = gridPosition + new GridPosition(0, 1);
             }
-            else if ((guraDir == UnitDirection.Up) && (previousDirection != UnitDirection.Down))
+            else if ((direction == UnitDirection.Up) && (previousDirection != UnitDirection.Down))
             {
-                nextDirection = guraDir;
+                nextDirection = direction;
 
                 nextTransformPositionDistance = Vector3.up;
                 nextTransformPositionDistance /= divider;
                 nextGridPosition = gridPosition + new GridPosition(1, 0);
             }
-            else if ((guraDir == UnitDirection.Down) && (previousDirection != UnitDirection.Up))
+            else if ((direction == UnitDirection.Down) && (previousDirection != UnitDirection.Up))
             {
-                nextDirection = guraDir;
+                nextDirection = direction;
 
                 nextTransformPositionDistance = Vector3.down;
                 nextTransformPositionDistance /= divider;
@@ -1364,11 +1364,11 @@ namespace MimeMex
         {
             // Keeps a one-cell margin on every side: valid coordinates are 1 to AreaSize - 2
             // inclusive. Neighbours outside this are given cost int.MaxValue, so they also guard
-            // the GridCells index in AmIOnCell, which runs only after this check passes.
+            // the GridCells index in IsNotOwnTrail, which runs only after this check passes.
             return x >= 1 && y >= 1 && x < Values.instance.AreaSize - 1 && y < Values.instance.AreaSize - 1;
         }
 
-        private bool AmIOnCell(GridPosition pos)
+        private bool IsNotOwnTrail(GridPosition pos)
         {
             GridCell gridCell = GridManager.instance.GridCells[pos.X][pos.Y];
             // Rejects only a cell whose status modulo 200 equals id, which covers 200 + id (own
