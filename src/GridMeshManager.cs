@@ -17,7 +17,7 @@ public class GridMeshManager : MonoBehaviour {
     /// <summary>
     /// Quadrant offsets in mesh-edge units, indexed the same way as meshes.
     /// </summary>
-    private Vector2[] fourDimPos = {
+    private Vector2[] quadrantOffsets = {
         new Vector2(0,0),
         new Vector2(1,0),
         new Vector2(0,1),
@@ -43,9 +43,9 @@ public class GridMeshManager : MonoBehaviour {
         // World length of one quadrant edge, e.g. 20 cells at GridSize 0.5 gives 10 units.
         meshEdgeLenght = singleMeshSize * MimeMex.Values.instance.GridSize;
 
-        for (int i = 0; i < fourDimPos.Length; i++) 
+        for (int i = 0; i < quadrantOffsets.Length; i++) 
         {
-            meshes[i].CreateGridMesh(new Vector3(meshEdgeLenght * fourDimPos[i].x, meshEdgeLenght * fourDimPos[i].y, 0), singleMeshSize, singleMeshSize, 0);
+            meshes[i].CreateGridMesh(new Vector3(meshEdgeLenght * quadrantOffsets[i].x, meshEdgeLenght * quadrantOffsets[i].y, 0), singleMeshSize, singleMeshSize, 0);
         }
     }
 

@@ -152,29 +152,29 @@ namespace MimeMex{
 		public void ChangeGridColor(int rowIndex, int columnIndex, Color32 color, int type, float timestamp){
 			// Row-major index: row 2, column 3 in a 10-column grid is cell 23, whose vertices
 			// start at 92.
-			int column = rowIndex * ColumnCount + columnIndex;
-			int columnV = column * 4;
+			int id = rowIndex * ColumnCount + columnIndex;
+			int idv = id * 4;
 			
 			if (type == 0) {
-				uvs[columnV] = new Vector2 (0.0f, 1.0f);
-				uvs[columnV+1] = new Vector2 (0.33f, 1.0f);
-				uvs[columnV + 2] = new Vector2 (0.0f, 0.0f);
-				uvs[columnV + 3] = new Vector2 (0.33f, 0.0f);
+				uvs[idv] = new Vector2 (0.0f, 1.0f);
+				uvs[idv+1] = new Vector2 (0.33f, 1.0f);
+				uvs[idv + 2] = new Vector2 (0.0f, 0.0f);
+				uvs[idv + 3] = new Vector2 (0.33f, 0.0f);
 			}else if (type == 1) {
-				uvs[columnV] = new Vector2 (0.33f, 1.0f);
-				uvs[columnV + 1] = new Vector2 (0.66f, 1.0f);
-				uvs[columnV + 2] = new Vector2 (0.33f, 0.0f);
-				uvs[columnV + 3] = new Vector2 (0.66f, 0.0f);
+				uvs[idv] = new Vector2 (0.33f, 1.0f);
+				uvs[idv + 1] = new Vector2 (0.66f, 1.0f);
+				uvs[idv + 2] = new Vector2 (0.33f, 0.0f);
+				uvs[idv + 3] = new Vector2 (0.66f, 0.0f);
 			}else if (type == 2) {
-				uvs[columnV] = new Vector2 (0.66f, 1.0f);
-				uvs[columnV + 1] = new Vector2 (1.0f, 1.0f);
-				uvs[columnV + 2] = new Vector2 (0.66f, 0.0f);
-				uvs[columnV + 3] = new Vector2 (1.0f, 0.0f);
+				uvs[idv] = new Vector2 (0.66f, 1.0f);
+				uvs[idv + 1] = new Vector2 (1.0f, 1.0f);
+				uvs[idv + 2] = new Vector2 (0.66f, 0.0f);
+				uvs[idv + 3] = new Vector2 (1.0f, 0.0f);
 			}else if(type == 3){
-				uvs[columnV] = new Vector2 (0.0f, 1.0f);
-				uvs[columnV+1] = new Vector2 (0.33f, 1.0f);
-				uvs[columnV + 2] = new Vector2 (0.0f, 0.0f);
-				uvs[columnV + 3] = new Vector2 (0.33f, 0.0f);
+				uvs[idv] = new Vector2 (0.0f, 1.0f);
+				uvs[idv+1] = new Vector2 (0.33f, 1.0f);
+				uvs[idv + 2] = new Vector2 (0.0f, 0.0f);
+				uvs[idv + 3] = new Vector2 (0.33f, 0.0f);
 			}
 			mesh.uv = uvs;
 
@@ -191,23 +191,23 @@ namespace MimeMex{
 			// Each vertex runs its own coroutine, and each draws its own random start offset, so
 			// the corners of one cell fade slightly out of step.
 			if(type == 0){
-				StartCoroutine(coloring(columnV, color,time));
-				StartCoroutine(coloring(columnV+1, color,time));
-				StartCoroutine(coloring(columnV+2, color, time));
-				StartCoroutine(coloring(columnV+3, color, time));
+				StartCoroutine(coloring(idv, color,time));
+				StartCoroutine(coloring(idv+1, color,time));
+				StartCoroutine(coloring(idv+2, color, time));
+				StartCoroutine(coloring(idv+3, color, time));
 			}else if(type == 1){
-				StartCoroutine(coloring(columnV, color,immediateTime));
-				StartCoroutine(coloring(columnV+1, color,immediateTime));
-				StartCoroutine(coloring(columnV+2, color, immediateTime));
-				StartCoroutine(coloring(columnV+3, color, immediateTime));
+				StartCoroutine(coloring(idv, color,immediateTime));
+				StartCoroutine(coloring(idv+1, color,immediateTime));
+				StartCoroutine(coloring(idv+2, color, immediateTime));
+				StartCoroutine(coloring(idv+3, color, immediateTime));
 			}else{
 				// An immediate change outdates the fades already started on this cell.
-				for (int v = columnV; v < columnV + 4; v++)
+				for (int v = idv; v < idv + 4; v++)
 					colors_version[v]++;
-				colors[columnV] = color;
-				colors[columnV+1] = color;
-				colors[columnV + 2] = color;
-				colors[columnV + 3] = color;
+				colors[idv] = color;
+				colors[idv+1] = color;
+				colors[idv + 2] = color;
+				colors[idv + 3] = color;
 			}
 		}
 
@@ -244,11 +244,11 @@ namespace MimeMex{
 		/* Helper Functions */
 		public Color GetGridColor(int rowIndex, int columnIndex)
 		{
-			int column = rowIndex * ColumnCount + columnIndex;
-			int columnV = column * 4;
+			int id = rowIndex * ColumnCount + columnIndex;
+			int idv = id * 4;
 			// Returns only the first vertex's colour, which can differ from the others while a
 			// fade is running.
-			return colors [columnV];
+			return colors [idv];
 		}
 
 		public bool GetGridIndexes(Vector3 position, out int rowIndex, out int columnIndex)
