@@ -46,7 +46,7 @@ namespace MimeMex
 					ranks[i].HideItem();
 			}
 
-			bool searchInActive = false;
+			bool playerFound = false;
 			for(int i = 0; i < scoreList.Count; i++)
 			{
 				// Player rank is found even beyond the visible rows.
@@ -64,12 +64,12 @@ namespace MimeMex
 						SetCameraSize(scoreList[i].score);
 					}
 
-					searchInActive = true;
+					playerFound = true;
 				}
 			}
 
 			// Player absent from the list shows zero score and rank.
-			if(!searchInActive)
+			if(!playerFound)
 			{
 				capturedBlocksText.text = "0";
 				playerRank.text = "0";
